@@ -417,6 +417,8 @@ namespace Demo
             {
                 DNG_Port = 85;
             }
+
+            mxapi.Port = DNG_Port;
         }
 
         // NUMBER OF DONGLES
