@@ -457,6 +457,7 @@ namespace Demo
             if (DNG_Mem <= 0)
             {
                 System.Windows.Forms.MessageBox.Show("MemSizeエラー:" + DNG_Mem);
+                RetCode = mxapi.Release();
                 return;
             }
 
@@ -606,6 +607,7 @@ namespace Demo
             {
                 System.Windows.Forms.MessageBox.Show("エラー：" + RetCode);
                 RetCode = mxapi.Release();
+                return;
             }
 
             dataform = dataform + "復号化データ: \t(10進)  " + DataBlock[0] + "\t   " + DataBlock[1] + "\n\t\t(16進)  " + DataBlock[0].ToString("X") + "\t   " + DataBlock[1].ToString("X") + "\n\n";
