@@ -392,7 +392,7 @@ namespace Demo
         /// The user code is passed to every call that reads, writes, encrypts or logs in, and it
         /// must match the code stored on the dongle.
         /// </summary>
-        const short UserCode = (short)1234;
+        const short UserCode = 1234;
 
         Matrix.API mxapi = new Matrix.API();
 
@@ -484,8 +484,8 @@ namespace Demo
             {
                 // The low 16 bits hold the minor number and the high 16 bits the major. For
                 // example, 0x00030005 shows as 3.5.
-                VerMinor = (short)((int)DNG_Version & 0xFFFF);
-                VerMajor = (short)((int)DNG_Version >> 16);
+                VerMinor = (short)(DNG_Version & 0xFFFF);
+                VerMajor = (short)(DNG_Version >> 16);
 
                 MessageBox.Show("ドングルのバージョン: " + VerMajor + "." + VerMinor);
             }
@@ -635,8 +635,8 @@ namespace Demo
             else
             {
                 // This uses the same split as the firmware version: 0x00020001 shows as 2.1.
-                VerMinor = (short)((int)iversion & 0xFFFF);
-                VerMajor = (short)((int)iversion >> 16);
+                VerMinor = (short)(iversion & 0xFFFF);
+                VerMajor = (short)(iversion >> 16);
 
                 System.Windows.Forms.MessageBox.Show("Matrix-APIバージョン: " + VerMajor + "." + VerMinor);
             }
@@ -651,10 +651,10 @@ namespace Demo
 
             RetCode = mxapi.Init();
 
-            AppSlot = (short)2;
+            AppSlot = 2;
 
             //CONFIG WITH NET CONFIG FILE
-            RetCode = mxapi.SetConfig((short)1, servername);
+            RetCode = mxapi.SetConfig(1, servername);
             DNG_Nummer = mxapi.Count();
 
             //LOGIN WITH APPSLOT 
@@ -693,7 +693,7 @@ namespace Demo
             }
 
             //CONFIG WITH NULL-STRING SETS DEFAULT
-            RetCode = mxapi.SetConfig((short)0, null);
+            RetCode = mxapi.SetConfig(0, null);
 
             RetCode = mxapi.Release();
         }

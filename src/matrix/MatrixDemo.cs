@@ -69,7 +69,7 @@ using System.Windows.Forms;
 			DNG_Count = MXAPI.Matrix.Dongle_Count(DNG_Port);
  
 			// A count of 0 means no dongle, a negative count is an API error code.
-			if (DNG_Count == 0L)                                                                       // no dongles found
+			if (DNG_Count == 0)                                                                       // no dongles found
 			{
 				MessageBox.Show("ドングルが見つかりません"); 
 			}
@@ -297,7 +297,7 @@ using System.Windows.Forms;
         private IntPtr getIntPtr(int[] Data, int length)
         {
             // The array contents are not copied; the block starts uninitialized.
-            return Marshal.AllocHGlobal(Marshal.SizeOf((object)Data[0]) * length);
+            return Marshal.AllocHGlobal(Marshal.SizeOf(Data[0]) * length);
         }
 
 		// encryption/decryption of a data block by the dongle
@@ -410,7 +410,7 @@ using System.Windows.Forms;
 			// The slot number selects which application license on the server is requested.
 			AppSlot = 2;                                                                                // request license slot 2
 			string s = @"c:\matrix\test.svr";
-			RetCode = Matrix.SetConfig_MatrixNet((short) 1, s);                                            // point to the server configuration file
+			RetCode = Matrix.SetConfig_MatrixNet(1, s);                                            // point to the server configuration file
 
 			// the client needs to know what dongles are connected to the host..
 			DNG_Nummer = Matrix.Dongle_Count(DNG_Port);
@@ -449,7 +449,7 @@ using System.Windows.Forms;
 
 			// Passing 0 and null drops the server configuration set above before the API is
 			// released.
-			RetCode = Matrix.SetConfig_MatrixNet((short) 0, null);                                           // release server connection
+			RetCode = Matrix.SetConfig_MatrixNet(0, null);                                           // release server connection
 
 
 			RetCode = Matrix.Release_MatrixAPI();
