@@ -197,9 +197,7 @@ using System.Windows.Forms;
 			// how much dongles connected?
 			DNG_Nummer = Matrix.Dongle_Count(DNG_Port);
 
-			// The unmanaged buffer holds exactly 3 ints, matching MaxDW for MaxByte = 12; raising
-			// MaxByte without raising this count lets the API write past the buffer.
-			IntPtr ptr_Pin = getIntPtr(DataIn, 3);
+			IntPtr ptr_Pin = getIntPtr(DataIn, MaxDW);
 			try
 			{
 				RetCode = Matrix.Dongle_ReadData(UserCode, ptr_Pin, MaxDW, DNG_Nummer, DNG_Port);
@@ -207,7 +205,7 @@ using System.Windows.Forms;
 				{
 					// Copying back happens only on a positive return code, so on failure DataIn
 					// keeps whatever it held before.
-					Marshal.Copy(ptr_Pin, DataIn, 0, 3);
+					Marshal.Copy(ptr_Pin, DataIn, 0, MaxDW);
 				}
 			}
 			finally
@@ -258,8 +256,7 @@ using System.Windows.Forms;
 				DataOut[i] = 101  + i;                                                                  // 101, 102, 103...
 			}
 
-			// Sized for 3 ints to match MaxDW; both must change together.
-			IntPtr ptr_Pin = getIntPtr(DataOut, 3);
+			IntPtr ptr_Pin = getIntPtr(DataOut, MaxDW);
 			try
 			{
 				// The values must be copied into unmanaged memory before the call, since the API
