@@ -128,7 +128,7 @@ namespace Demo
             this.Frame1.TabStop = false;
             this.Frame1.Text = "ドングルテスト";
 
-            // 11th RadioButton _Option1_11
+            // _Option1_11
             this._Option1_11.BackColor = System.Drawing.SystemColors.Control;
             this._Option1_11.Cursor = System.Windows.Forms.Cursors.Default;
             this._Option1_11.ForeColor = System.Drawing.SystemColors.ControlText;
@@ -141,7 +141,7 @@ namespace Demo
             this._Option1_11.Text = "ソフトウェア暗号化/復号化";
             this._Option1_11.UseVisualStyleBackColor = false;
 
-            // 4th RadioButton _Option1_4
+            // _Option1_4
             this._Option1_4.BackColor = System.Drawing.SystemColors.Control;
             this._Option1_4.Cursor = System.Windows.Forms.Cursors.Default;
             this._Option1_4.ForeColor = System.Drawing.SystemColors.ControlText;
@@ -154,7 +154,7 @@ namespace Demo
             this._Option1_4.Text = "シリアル番号";
             this._Option1_4.UseVisualStyleBackColor = false;
 
-            // 8th RadioButton _Option1_8
+            // _Option1_8
             this._Option1_8.BackColor = System.Drawing.SystemColors.Control;
             this._Option1_8.Cursor = System.Windows.Forms.Cursors.Default;
             this._Option1_8.ForeColor = System.Drawing.SystemColors.ControlText;
@@ -167,7 +167,7 @@ namespace Demo
             this._Option1_8.Text = "データ暗号化/復号化";
             this._Option1_8.UseVisualStyleBackColor = false;
 
-            // 9th RadioButton _Option1_9
+            // _Option1_9
             this._Option1_9.BackColor = System.Drawing.SystemColors.Control;
             this._Option1_9.Cursor = System.Windows.Forms.Cursors.Default;
             this._Option1_9.ForeColor = System.Drawing.SystemColors.ControlText;
@@ -180,7 +180,7 @@ namespace Demo
             this._Option1_9.Text = "Matrix-APIのバージョン";
             this._Option1_9.UseVisualStyleBackColor = false;
 
-            // 10th RadioButton _Option1_10
+            // _Option1_10
             this._Option1_10.BackColor = System.Drawing.SystemColors.Control;
             this._Option1_10.Cursor = System.Windows.Forms.Cursors.Default;
             this._Option1_10.ForeColor = System.Drawing.SystemColors.ControlText;
@@ -193,7 +193,7 @@ namespace Demo
             this._Option1_10.Text = "MxNetテスト";
             this._Option1_10.UseVisualStyleBackColor = false;
 
-            // 6th RadioButton _Option1_6
+            // _Option1_6
             this._Option1_6.BackColor = System.Drawing.SystemColors.Control;
             this._Option1_6.Cursor = System.Windows.Forms.Cursors.Default;
             this._Option1_6.ForeColor = System.Drawing.SystemColors.ControlText;
@@ -206,7 +206,7 @@ namespace Demo
             this._Option1_6.Text = "データフィールド書込";
             this._Option1_6.UseVisualStyleBackColor = false;
 
-            // 5th RadioButton _Option1_5
+            // _Option1_5
             this._Option1_5.BackColor = System.Drawing.SystemColors.Control;
             this._Option1_5.Cursor = System.Windows.Forms.Cursors.Default;
             this._Option1_5.ForeColor = System.Drawing.SystemColors.ControlText;
@@ -219,7 +219,7 @@ namespace Demo
             this._Option1_5.Text = "データフィールド読込";
             this._Option1_5.UseVisualStyleBackColor = false;
 
-            // 3rd RadioButton _Option1_3
+            // _Option1_3
             this._Option1_3.BackColor = System.Drawing.SystemColors.Control;
             this._Option1_3.Cursor = System.Windows.Forms.Cursors.Default;
             this._Option1_3.ForeColor = System.Drawing.SystemColors.ControlText;
@@ -232,7 +232,7 @@ namespace Demo
             this._Option1_3.Text = "バージョン";
             this._Option1_3.UseVisualStyleBackColor = false;
 
-            // 2nd RadioButton _Option1_2
+            // _Option1_2
             this._Option1_2.BackColor = System.Drawing.SystemColors.Control;
             this._Option1_2.Cursor = System.Windows.Forms.Cursors.Default;
             this._Option1_2.ForeColor = System.Drawing.SystemColors.ControlText;
@@ -245,7 +245,7 @@ namespace Demo
             this._Option1_2.Text = "メモリサイズ";
             this._Option1_2.UseVisualStyleBackColor = false;
 
-            // 1st RadioButton _Option1_1
+            // _Option1_1
             this._Option1_1.BackColor = System.Drawing.SystemColors.Control;
             this._Option1_1.Cursor = System.Windows.Forms.Cursors.Default;
             this._Option1_1.ForeColor = System.Drawing.SystemColors.ControlText;
