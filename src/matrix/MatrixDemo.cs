@@ -406,8 +406,7 @@ using System.Windows.Forms;
 
 			// The slot number selects which application license on the server is requested.
 			AppSlot = 2;                                                                                // request license slot 2
-			string s = @"c:\matrix\test.svr";
-			RetCode = Matrix.SetConfig_MatrixNet(1, s);                                            // point to the server configuration file
+			RetCode = Matrix.SetConfig_MatrixNet(1, @"c:\matrix\test.svr");                                            // point to the server configuration file
 
 			// the client needs to know what dongles are connected to the host..
 			DNG_Nummer = Matrix.Dongle_Count(DNG_Port);
